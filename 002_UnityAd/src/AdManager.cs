@@ -9,16 +9,17 @@ namespace UnityAd
 
         public static void InitializeAd()
         {
+            HLAdvertiseManager.Initialize();
         }
 
         public static void ShowAd()
         {
-
+            HLAdvertiseManager.ShowAd();
         }
 
         public static void HideAd()
         {
-
+            HLAdvertiseManager.HideAd();
         }
     }
 }

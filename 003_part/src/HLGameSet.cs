@@ -40,8 +40,15 @@ public class HLGameSet : MonoBehaviour
 		HLSoundManager.Instance.StandByNextSong();
 	}
 
+	public void SetMode(string mode)
+	{
+		HLModeManager.Type = (HLModeManager.GameType)System.Enum.Parse(typeof(HLModeManager.GameType), mode);
+	}
+
 	void Start()
 	{
+		HLAdvertiseManager.Initialize();
+		HLAdvertiseManager.ShowAd();
 		foreach(SkillSet skillSet in skills)
 		{
 			skillDictionary[skillSet.skill] = skillSet;

@@ -29,6 +29,7 @@ public class HLLoginManager : MonoBehaviour
 		Application.targetFrameRate = 45;
 		
 		Network.Initialize();
+		PlayerData.Load();
 		
 		if (PlayerPrefs.HasKey("Social"))
 		{
@@ -189,8 +190,7 @@ public class HLLoginManager : MonoBehaviour
 	
 	private void LoginByWeibo()
 	{
-		AndroidJavaClass wbPlugin = new AndroidJavaClass("com.Upstream.WeiboPlugin.Weibo");
-		wbPlugin.CallStatic("startAuth", weiboURL, this.name, "LoginCallback");
+		UnityWeibo.WeiboManager.Auth(weiboURL, AuthCallback);
 	}
 	
 	private void AuthCallback(string code, bool error)
