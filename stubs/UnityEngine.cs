@@ -245,7 +245,7 @@ namespace UnityEngine
 		public static int width = 800, height = 800;
 	}
 
-	public enum KeyCode { Escape, Return, Space }
+	public enum KeyCode { Escape }
 
 	public struct Touch
 	{
