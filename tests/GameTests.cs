@@ -151,10 +151,9 @@ public class GameTests
 		Assert.Contains("<ScoreRecord>4</ScoreRecord>", Host.Read(prefs)["Data"]);
 		Assert.Contains("open: Score, Timer, Countdown, Combo, Chain, HighscorePanel\n", Host.LastScreen(output));
 
-		prefs = Host.SavedAccount();
-		var values = Host.Read(prefs);
+		var values = Host.Read(Host.SavedAccount());
 		values["Data"] = "<PlayerData><ScoreRecord>100</ScoreRecord><Money>60</Money></PlayerData>";
-		File.WriteAllText(prefs, System.Text.Json.JsonSerializer.Serialize(values));
+		prefs = Host.Prefs(values);
 		output = Host.Play("Login", "wait 3; send AnnouncementOK OnClick; send Menu StartGame; wait 8; drag 5,5 5,4 5,3; wait 61; send ResultBox OK; wait 3; screen", prefs);
 		Assert.DoesNotContain("/SetMyScore", output);
 		Assert.Contains("UI/Menu/Record: 100", Host.LastScreen(output));
