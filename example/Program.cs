@@ -273,7 +273,7 @@ static class Program
 		modes.rush.messageBox = messageBox;
 		modes.rush.indicator = indicator;
 		modes.rush.levels = new[] { Level(HLRushMode.Level.Type.Score, 20, false), Level(HLRushMode.Level.Type.Combo, 3, true),
-			Level(HLRushMode.Level.Type.Score, 20, false), Level(HLRushMode.Level.Type.Chain, 6, false) };
+			Level(HLRushMode.Level.Type.Score, 20, false), Level(HLRushMode.Level.Type.Chain, 6, true) };
 	}
 
 	static HLRushMode.Level Level(HLRushMode.Level.Type type, int target, bool bonus)

@@ -183,6 +183,11 @@ namespace UnityEngine
 			return parent ? parent.TransformPoint(v) : v;
 		}
 
+		public Vector3 TransformVector(Vector3 v)
+		{
+			return TransformPoint(v) - TransformPoint(Vector3.zero);
+		}
+
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var v = (parent ? parent.InverseTransformPoint(p) : p) - localPosition;
@@ -432,6 +437,7 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }

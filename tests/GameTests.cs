@@ -79,12 +79,15 @@ public class GameTests
 	}
 
 	[Fact]
-	public void RejectedTokenAsksToLoginAgain()
+	public void RejectedSignInShowsTheLoginPanelAgain()
 	{
 		string prefs = Host.Prefs(new Dictionary<string, string> { { "Social", "Weibo" }, { "Weibo", "{\"access_token\":\"old\",\"uid\":\"123\"}" } });
 		string output = Host.Play("Login", "wait 1; screen; send MessageBox OK; wait 1; screen", prefs);
 		Assert.Contains("UI/MessageBox/Text: please login again", output);
 		Assert.False(Host.Read(prefs).ContainsKey("Social"));
+		Assert.Contains("open: LoginPanel\n", Host.LastScreen(output));
+
+		output = Host.Play("Login", "send Login TryLogin weibo|1; send Login LoginResult {\"result\":0,\"message\":\"Rejected\"} false; send MessageBox OK; wait 1; screen");
 		Assert.Contains("open: LoginPanel\n", Host.LastScreen(output));
 	}
 
@@ -187,6 +190,10 @@ public class GameTests
 		output = Host.Play("Main Menu", "send AnnouncementOK OnClick; send Menu SetMode Rush; send Menu StartGame; wait 3; send MessageBox OK; send RushMode ProcessResult 5 0 0; screen; send MessageBox OK; wait 3; screen");
 		Assert.Contains("UI/MessageBox/Text: Level failed / Final score:5", output);
 		Assert.Contains("open: Menu\n", Host.LastScreen(output));
+
+		output = Host.Play("Main Menu", "send AnnouncementOK OnClick; send Menu SetMode Rush; send Menu StartGame; wait 3; send MessageBox OK; send RushMode ProcessResult 25 0 0; send MessageBox OK; "
+			+ "send RushMode ProcessResult 25 0 0; send MessageBox OK; send RushMode ProcessResult 30 0 0; send MessageBox OK; send RushMode ProcessResult 30 0 0; screen");
+		Assert.Contains("UI/MessageBox/Text: Level failed / Final score:30", Host.LastScreen(output));
 	}
 
 	[Fact]

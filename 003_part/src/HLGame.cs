@@ -272,6 +272,8 @@ public class HLGame: MonoBehaviour
 					passedTiles.RemoveAt(i);
 				}
 			}
+			currentTile = null;
+			CurrentState = ControllerState.Ready;
 			pauseMenu.Show();
 			return;
 		}
@@ -498,7 +500,7 @@ public class HLGame: MonoBehaviour
 				{
 					generatedNumber++;
 					HLTile newTile = GenerateTile(grid[i, j]);
-					Vector3 start = grid[i, grid.GetLength(1) - 1].transform.position + this.transform.TransformPoint(generatedNumber * 100f * Vector3.up);
+					Vector3 start = grid[i, grid.GetLength(1) - 1].transform.position + this.transform.TransformVector(generatedNumber * 100f * Vector3.up);
 					newTile.PlayMoveAnimation(start, newTile.transform.position);
 				}
 			}

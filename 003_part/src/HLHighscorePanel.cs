@@ -42,7 +42,7 @@ public class HLHighscorePanel : MonoBehaviour
 		Network.BeginPostHttpContent("https://upload.api.weibo.com/2/statuses/update.json", post, delegate(string result, bool error) {
 			print ("aa");
 			gameObject.SetActive(false);
-			messageBox.ShowMessage("Shared!", true, delegate {
+			messageBox.ShowMessage(error ? result : "Shared!", true, delegate {
 				Quit();
 			});
 		});

@@ -58,6 +58,7 @@ public class HLLoginManager : MonoBehaviour
 			}
 			else
 			{
+				messageBox.ShowMessage(error, true, null);
 			}
 		}
 	}
@@ -85,7 +86,7 @@ public class HLLoginManager : MonoBehaviour
 		}
 		WWWForm form = CreateLoginForm(username, username);
 		messageBox.ShowMessage("Please wait...", false, null);
-		Network.BeginPostHttpContent("http://game-server.example/SocialAccountLogin", form, LoginResult);
+		Network.BeginPostHttpContent("https://game-server.example/SocialAccountLogin", form, LoginResult);
 	}
 	
 	public static WWWForm CreateLoginForm(string username, string password)
@@ -172,9 +173,12 @@ public class HLLoginManager : MonoBehaviour
 		var resultCode = jsonNode["result"].AsInt;
 		if (resultCode == 0)
 		{
-			messageBox.ShowMessage(jsonNode["message"].Value, true, () =>
+			messageBox.ShowMessage(error ? result : jsonNode["message"].Value, true, () =>
 			{
-				gameObject.SetActive(true);
+				foreach (var p in panels)
+				{
+					p.SetActive(true);
+				}
 			});
 		}
 		else

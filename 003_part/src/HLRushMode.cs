@@ -83,7 +83,7 @@ public class HLRushMode : HLGameResultHandler
 				StartNextLevel(true);
 		}
 		else
-		if(currentLevel.bonus)
+		if(currentLevel.bonus && currentIndex < levels.Length - 1)
 		{
 			game.Score = scoreUntilNow;
 			StartNextLevel(false);

@@ -93,7 +93,7 @@ public class HLSoundManager : MonoBehaviour
 
 	AudioClip battleBGM;
 
-	string normalBGM;
+	string normalBGM = string.Empty;
 
 	void Update()
 	{

@@ -22,7 +22,7 @@ public class HLTickAndLine : MonoBehaviour
 
 		float angle = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
 
-		float scaleConstant = Mathf.Abs((angle / 45) % 2) == 1 ? 1.4142f : 1;
+		float scaleConstant = Mathf.Abs(Mathf.Round(angle / 45) % 2) == 1 ? 1.4142f : 1;
 
 		lineTween.to = new Vector3(scaleConstant,1,1);
 
