@@ -272,8 +272,7 @@ public class HLGame: MonoBehaviour
 					passedTiles.RemoveAt(i);
 				}
 			}
-			currentTile = null;
-			CurrentState = ControllerState.Ready;
+			EndPicking();
 			pauseMenu.Show();
 			return;
 		}
