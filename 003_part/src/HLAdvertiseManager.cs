@@ -112,7 +112,7 @@ public static class HLAdvertiseManager
 		if (adviewManager == null)
 		{
 			adviewManager = new AndroidJavaObject("com.Upstream.Admob.AdmobManager");
-			adviewManager.Call("init", publishId, 80);
+			adviewManager.Call("init", publishId, AndroidGravity.BOTTOM);
 		}
 	}
 	

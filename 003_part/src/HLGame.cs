@@ -157,8 +157,8 @@ public class HLGame: MonoBehaviour
 				HLCell c = cellObj.GetComponent<HLCell>();
 				cellObj.transform.parent = transform;
 				cellObj.transform.localScale = new Vector3(1, 1, 1);
-				float x = (-width / 2f + i + 0.5f) * 100f;
-				float y = (-height / 2f + j + 0.5f) * 100f;
+				float x = (-width / 2f + i + 0.5f) * HLCell.SIZE;
+				float y = (-height / 2f + j + 0.5f) * HLCell.SIZE;
 				cellObj.transform.localPosition = new Vector3(x, y, 0f);
 				grid[i, j] = c;
 				c.x = i;
@@ -499,7 +499,7 @@ public class HLGame: MonoBehaviour
 				{
 					generatedNumber++;
 					HLTile newTile = GenerateTile(grid[i, j]);
-					Vector3 start = grid[i, grid.GetLength(1) - 1].transform.position + this.transform.TransformVector(generatedNumber * 100f * Vector3.up);
+					Vector3 start = grid[i, grid.GetLength(1) - 1].transform.position + this.transform.TransformVector(generatedNumber * HLCell.SIZE * Vector3.up);
 					newTile.PlayMoveAnimation(start, newTile.transform.position);
 				}
 			}
