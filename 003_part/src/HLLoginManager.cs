@@ -24,8 +24,6 @@ public class HLLoginManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		JSONNode node = JSONNode.Parse("{}");
-		
 		Application.targetFrameRate = 45;
 		
 		Network.Initialize();
@@ -136,9 +134,9 @@ public class HLLoginManager : MonoBehaviour
 				
 				url = string.Format("https://api.weibo.com/2/friendships/friends/bilateral.json?uid={0}&access_token={1}&count={2}",
 					uid, token, 200);
-				Network.BeginGetHttpContent(url, delegate(string abc, bool ccd)
+				Network.BeginGetHttpContent(url, delegate(string friendsResult, bool friendsError)
 				{
-					var retNode = JSONNode.Parse(abc);
+					var retNode = JSONNode.Parse(friendsResult);
 					foreach (JSONClass usrJ in retNode["users"].AsArray)
 					{
 						HLSocialUserDatabase.AddUser(usrJ["name"].Value, long.Parse(usrJ["id"].Value), null);
